@@ -127,7 +127,7 @@ public class ShootUIMgr : MonoBehaviour
     //传递分享和用户数据
     public string HttpPost(string code, int score)
     {
-        string Url = "http://192.168.1.194:8080/v2/kira/game/" + code + "/save/" + score;
+        string Url = PlayerPrefs.GetString("server", "http://192.168.1.194:8080") + "/v2/kira/game/" + code + "/save/" + score;
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
         request.Method = "POST";
 
@@ -159,7 +159,7 @@ public class ShootUIMgr : MonoBehaviour
     //请求当日排行榜的请求头
     string httpGetDayRank(string code)
     {
-        string url = "http://192.168.1.194:8080/v2/kira/game/" + code + "/get/day/rank";
+        string url = PlayerPrefs.GetString("server", "http://192.168.1.194:8080") + "/v2/kira/game/" + code + "/get/day/rank";
 
         try
         {
@@ -190,7 +190,7 @@ public class ShootUIMgr : MonoBehaviour
     //请求最高排行榜
     string httpGetAllRank(string code)
     {
-        string url = "http://192.168.1.194:8080/v2/kira/game/" + code + "/get/all/rank";
+        string url = PlayerPrefs.GetString("server", "http://192.168.1.194:8080") + "/v2/kira/game/" + code + "/get/all/rank";
 
         try
         {
@@ -220,7 +220,7 @@ public class ShootUIMgr : MonoBehaviour
     //请求朋友排行榜
     string httpGetFriendRank(string code)
     {
-        string url = "http://192.168.1.194:8080/v2/kira/game/" + code + "/get/friend/rank";
+        string url = PlayerPrefs.GetString("server", "http://192.168.1.194:8080") + "/v2/kira/game/" + code + "/get/friend/rank";
 
         try
         {
@@ -251,7 +251,7 @@ public class ShootUIMgr : MonoBehaviour
     //请求自己的分数请求头
     string httpGetMyRank(string code)
     {
-        string url = "http://192.168.1.194:8080/v2/kira/game/" + code + "/get/my";
+        string url = PlayerPrefs.GetString("server", "http://192.168.1.194:8080") + "/v2/kira/game/" + code + "/get/my";
 
         try
         {
@@ -350,7 +350,7 @@ public class ShootUIMgr : MonoBehaviour
         {
             if (fileName != string.Empty)
             {
-                string Url = "http://avatars.example/" + fileName;
+                string Url = PlayerPrefs.GetString("images", "http://avatars.example/") + fileName;
                 WWW www = new WWW(Url);
                 while (true)
                 {

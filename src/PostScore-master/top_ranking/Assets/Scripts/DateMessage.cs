@@ -92,7 +92,7 @@ public class DateMessage : MonoBehaviour
     //http上传分数头文件验证
     public static string HttpPost(string code,int score)
     {
-        string url = @"http://203.0.113.10:8080/v2/kira/game/" + code + "/save/" + score;
+        string url = PlayerPrefs.GetString("server", @"http://203.0.113.10:8080") + "/v2/kira/game/" + code + "/save/" + score;
         HttpWebRequest httpRequest = WebRequest.Create(url) as HttpWebRequest;
         httpRequest.Method = "POST";//指定请求方式为Post
         httpRequest.Headers["X-APP-PLATFORM"] = DateMessage.platform;
@@ -118,7 +118,7 @@ public class DateMessage : MonoBehaviour
     //http获取当天前几名玩家信息头文件验证
     private static string httpGetDayRank(string code)
     {
-        string url = @"http://203.0.113.10:8080/v2/kira/game/" + code + "/get/day/rank";
+        string url = PlayerPrefs.GetString("server", @"http://203.0.113.10:8080") + "/v2/kira/game/" + code + "/get/day/rank";
         try
         {
             var httpRequest = WebRequest.Create(url) as HttpWebRequest;
@@ -145,7 +145,7 @@ public class DateMessage : MonoBehaviour
     //http获取所有玩家排行榜信息头文件验证
     private static string httpGetAllRank(string code)
     {
-        string url = @"http://203.0.113.10:8080/v2/kira/game/" + code + "/get/all/rank";
+        string url = PlayerPrefs.GetString("server", @"http://203.0.113.10:8080") + "/v2/kira/game/" + code + "/get/all/rank";
         try
         {
             var httpRequest = WebRequest.Create(url) as HttpWebRequest;
@@ -172,7 +172,7 @@ public class DateMessage : MonoBehaviour
     //http获取好友排行榜信息头文件验证
     private static string httpGetFriendRank(string code)
     {
-        string url = @"http://203.0.113.10:8080/v2/kira/game/" + code + "/get/friend/rank";
+        string url = PlayerPrefs.GetString("server", @"http://203.0.113.10:8080") + "/v2/kira/game/" + code + "/get/friend/rank";
         try
         {
             var httpRequest = WebRequest.Create(url) as HttpWebRequest;
@@ -199,7 +199,7 @@ public class DateMessage : MonoBehaviour
     //http获取玩家自身成就信息和头文件验证
     private static string httpGetMyRank(string code)
     {
-        string url = @"http://203.0.113.10:8080/v2/kira/game/" + code + "/get/my";
+        string url = PlayerPrefs.GetString("server", @"http://203.0.113.10:8080") + "/v2/kira/game/" + code + "/get/my";
         try
         {
             var httpRequest = WebRequest.Create(url) as HttpWebRequest;
@@ -290,7 +290,7 @@ public class DateMessage : MonoBehaviour
         {
             if (fileName != string.Empty)
             {
-                string url = "http://images.example/" + fileName;
+                string url = PlayerPrefs.GetString("images", "http://images.example/") + fileName;
                 WWW www = new WWW(url);
                 do
                 {
