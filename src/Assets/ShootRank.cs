@@ -66,6 +66,7 @@ public class Shootrank : MonoBehaviour
 
     private void ResetGame()
     {
+        ShootGameMgr.Instance.ShootUIMgr.ClearAll();
         index_type = 0;
         AllType[index_type].SetActive(true);
         AllType[1].SetActive(false);
