@@ -31,14 +31,14 @@ public static class Program
     {
         string[] words = line.Trim().Split(' ', 2);
         string argument = words.Length > 1 ? words[1].Trim() : "";
-        GameObject target = GameObject.Find(argument);
+        GameObject target = GameObject.Find(words[0] == "open" ? "SmallInTo" : argument);
         switch (words[0])
         {
             case "":
                 break;
-            case "open" when GameObject.Find("SmallInTo") != null:
+            case "open" when target != null:
                 // The host app's OpenGame message to the launcher.
-                GameObject.Find("SmallInTo").SendMessage("OpenGame", argument);
+                target.SendMessage("OpenGame", argument);
                 UnityHost.RunFrame();
                 break;
             case "down" when target != null:
