@@ -13,7 +13,7 @@ using UnityEngine.UI;
 public abstract class Game : IDisposable
 {
     protected readonly string server;
-    private readonly KiraServer kira;
+    protected readonly KiraServer kira;
 
     protected Game()
     {

@@ -7,13 +7,12 @@ using Xunit;
 public class HiteFingerTests : Game
 {
     // One round: hold the finger through the countdown, let go reactionMs after the bite (well, at least);
-    // the reaction time as the three digit sprites show it.
-    private static int Round(int reactionMs)
+    // the reaction time as the three digit sprites show it. acrossAMinute: the bite in a minute's last moments.
+    private static int Round(int reactionMs, bool acrossAMinute)
     {
-        // The game reckons the reaction from seconds and milliseconds within one minute.
-        while (DateTime.Now.Second >= 58)
+        while (acrossAMinute && (DateTime.Now.Second != 59 || DateTime.Now.Millisecond < 850))
         {
-            Thread.Sleep(100);
+            Thread.Sleep(5);
         }
         Do("down Canvas/PlayGame/finger", "wait 5.1");
         Thread.Sleep(reactionMs);
@@ -27,14 +26,14 @@ public class HiteFingerTests : Game
     }
 
     // A whole game from the launch; gives back the score that the ranking should show.
-    private static int Play(string token, int reactionMs)
+    private static int Play(string token, int reactionMs, bool lastRoundAcrossAMinute = false)
     {
         Open("HiteFinger", token);
         Do("click Canvas/UIStart/Button_Start", "wait 3");
         int sum = 0;
         foreach (string next in new[] { "Two", "Three", null })
         {
-            int reaction = Round(reactionMs);
+            int reaction = Round(reactionMs, lastRoundAcrossAMinute && next == null);
             Assert.InRange(reaction, reactionMs, 499);
             sum += reaction;
             if (next != null)
@@ -68,7 +67,7 @@ public class HiteFingerTests : Game
     [Fact]
     public void ThreeRoundsPostTheScoreAndEveryPlayerIsRankedBestFirst()
     {
-        int bob = Play("bob", 200);
+        int bob = Play("bob", 200, true);
         Assert.Equal(bob.ToString(), Text("Canvas/Ranking/Self/curscore"));
         Assert.Equal(new[] { "No.1 bob " + bob + " bob.png" }, Rows("Canvas/Ranking/Rank/View/rank"));
         Do("click Canvas/Ranking/again");
@@ -133,5 +132,13 @@ public class HiteFingerTests : Game
         Assert.Equal("token invalid", Text("Canvas/Ranking/Tips/yuanyin"));
         Assert.Empty(Rows("Canvas/Ranking/Rank/View/rank"));
         Do("click Canvas/Ranking/again");
+
+        // No server: the failed requests show their message, and the next game starts.
+        kira.Stop();
+        Program.Start(server);
+        Play("alice", 50);
+        Assert.Equal("请求出错!", Text("Canvas/Ranking/Tips/yuanyin"));
+        Do("click Canvas/Ranking/again", "click Canvas/UIStart/Button_Start");
+        Assert.True(Shown("Canvas/PlayGame"));
     }
 }

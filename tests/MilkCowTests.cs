@@ -113,5 +113,15 @@ public class MilkCowTests : Game
         Do("click Canvas/Ranking/Quit");
         Assert.True(UnityHost.HasQuit);
         Do("click Canvas/Ranking/Reset");
+
+        // No server: the ranking still shows the game's score.
+        kira.Stop();
+        Do("click Canvas/ShootStart/Button_Start");
+        Await("Target");
+        Do("click Canvas/PlayGame/Gun/gun");
+        Finish();
+        Assert.Equal("1", Text("Canvas/Ranking/Self/Score"));
+        Assert.Empty(Rows("Canvas/Ranking/Rank/view/content"));
+        Do("click Canvas/Ranking/Reset");
     }
 }

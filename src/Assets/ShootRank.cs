@@ -103,9 +103,9 @@ public class Shootrank : MonoBehaviour
         //创建排名信息
         //更新界面信息
         int num = 0;
-        foreach (string userid in sprite.Keys)
+        foreach (string userid in id)
         {
-            if (!id.Contains(userid))
+            if (sprite.ContainsKey(userid) && sprite[userid] != string.Empty)
             {
                 WWW www = new WWW(sprite[userid]);
 

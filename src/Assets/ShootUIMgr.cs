@@ -128,30 +128,37 @@ public class ShootUIMgr : MonoBehaviour
     public string HttpPost(string code, int score)
     {
         string Url = PlayerPrefs.GetString("server", "http://192.168.1.194:8080") + "/v2/kira/game/" + code + "/save/" + score;
-        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
-        request.Method = "POST";
+        try
+        {
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
+            request.Method = "POST";
 
-        //日活和日周月年对应的Header
-        request.Headers["X-APP-PLATFORM"] = platform;
-        request.Headers["X-APP-VERSION"] = version;
-        request.Headers["X-ACCESS-TOKEN"] = token;
-        request.Headers["X-APP-TYPE"] = type;
+            //日活和日周月年对应的Header
+            request.Headers["X-APP-PLATFORM"] = platform;
+            request.Headers["X-APP-VERSION"] = version;
+            request.Headers["X-ACCESS-TOKEN"] = token;
+            request.Headers["X-APP-TYPE"] = type;
 
-        //写入数据请求流
-        Stream stream = request.GetRequestStream();
-        StreamWriter writer = new StreamWriter(stream, Encoding.GetEncoding("utf-8"));
-        writer.Flush();
-        writer.Close();
+            //写入数据请求流
+            Stream stream = request.GetRequestStream();
+            StreamWriter writer = new StreamWriter(stream, Encoding.GetEncoding("utf-8"));
+            writer.Flush();
+            writer.Close();
 
-        //请求数据
-        HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-        response.Cookies = cookie.GetCookies(response.ResponseUri);
-        Stream stream2 = response.GetResponseStream();
-        StreamReader reader = new StreamReader(stream2, Encoding.GetEncoding("utf-8"));
-        string strOpt = reader.ReadToEnd();
-        reader.Close();
-        stream2.Close();
-        return strOpt;
+            //请求数据
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            response.Cookies = cookie.GetCookies(response.ResponseUri);
+            Stream stream2 = response.GetResponseStream();
+            StreamReader reader = new StreamReader(stream2, Encoding.GetEncoding("utf-8"));
+            string strOpt = reader.ReadToEnd();
+            reader.Close();
+            stream2.Close();
+            return strOpt;
+        }
+        catch
+        {
+            return "{\"state\":0,\"message\":\"请求出错!\"}";
+        }
     }
 
     #region 封装的请求方法
@@ -183,7 +190,7 @@ public class ShootUIMgr : MonoBehaviour
         }
         catch
         {
-            return "请求超时!";
+            return "{\"state\":0,\"message\":\"请求超时!\"}";
         }
     }
 
@@ -213,7 +220,7 @@ public class ShootUIMgr : MonoBehaviour
         }
         catch
         {
-            return "请求超时!";
+            return "{\"state\":0,\"message\":\"请求超时!\"}";
         }
     }
 
@@ -244,7 +251,7 @@ public class ShootUIMgr : MonoBehaviour
         }
         catch
         {
-            return "请求出错!";
+            return "{\"state\":0,\"message\":\"请求出错!\"}";
         }
     }
 
@@ -275,7 +282,7 @@ public class ShootUIMgr : MonoBehaviour
         }
         catch
         {
-            return "请求出错!";
+            return "{\"state\":0,\"message\":\"请求出错!\"}";
         }
     }
     #endregion
@@ -346,7 +353,7 @@ public class ShootUIMgr : MonoBehaviour
     //下载并且添加key
     void DownAndAddKey(string userid, string fileName, Dictionary<string, string> DayAllHeadPic)
     {
-        if (!DayAllHeadPic.ContainsKey(fileName))
+        if (!DayAllHeadPic.ContainsKey(userid))
         {
             if (fileName != string.Empty)
             {
@@ -364,7 +371,7 @@ public class ShootUIMgr : MonoBehaviour
                 if (IsWrite)
                 {
                     string localheadpic = "file://" + Application.persistentDataPath + "/" + file;
-                    DayAllHeadPic.Add(file, localheadpic);
+                    DayAllHeadPic.Add(userid, localheadpic);
                     IsWrite = false;
                 }
                 else

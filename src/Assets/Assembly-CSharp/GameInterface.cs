@@ -208,7 +208,7 @@ public class GameInterface : MonoBehaviour
             Invoke("OpenLoseInterface", 0.2F);
         }
 
-        if (PlayerScore() < 500 && GameMgr.Instance.FingerEvent.IsDown == false)
+        if (PlayerScore() <= 500 && GameMgr.Instance.FingerEvent.IsDown == false)
         {
             ShowScore();
         }
@@ -224,6 +224,10 @@ public class GameInterface : MonoBehaviour
             overMinute = DateTime.Now.Minute;
             overSecond = DateTime.Now.Second;
             overMillisecond = DateTime.Now.Millisecond;
+            if (overMinute != nowMinute)
+            {
+                overSecond += 60;
+            }
             if (overSecond == nowSecond)
             {
                 Player_Time = overMillisecond - nowMillisecond;

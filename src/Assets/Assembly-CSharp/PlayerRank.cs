@@ -77,9 +77,9 @@ public class PlayerRank : MonoBehaviour
     {
         Debug.Log("Player Rank");
         int i = 0;
-        foreach(string _id in sprite.Keys)
+        foreach(string _id in id)
         {
-            if (!id.Contains(_id))
+            if (sprite.ContainsKey(_id) && sprite[_id] != string.Empty)
             {
                 WWW www = new WWW(sprite[_id]);
                 do

@@ -93,26 +93,33 @@ public class DateMessage : MonoBehaviour
     public static string HttpPost(string code,int score)
     {
         string url = PlayerPrefs.GetString("server", @"http://203.0.113.10:8080") + "/v2/kira/game/" + code + "/save/" + score;
-        HttpWebRequest httpRequest = WebRequest.Create(url) as HttpWebRequest;
-        httpRequest.Method = "POST";//指定请求方式为Post
-        httpRequest.Headers["X-APP-PLATFORM"] = DateMessage.platform;
-        httpRequest.Headers["X-APP-VERSION"] = DateMessage.version;
-        httpRequest.Headers["X-ACCESS-TOKEN"] = DateMessage.token;
-        httpRequest.Headers["X-APP-TYPE"] = DateMessage.type;
+        try
+        {
+            HttpWebRequest httpRequest = WebRequest.Create(url) as HttpWebRequest;
+            httpRequest.Method = "POST";//指定请求方式为Post
+            httpRequest.Headers["X-APP-PLATFORM"] = DateMessage.platform;
+            httpRequest.Headers["X-APP-VERSION"] = DateMessage.version;
+            httpRequest.Headers["X-ACCESS-TOKEN"] = DateMessage.token;
+            httpRequest.Headers["X-APP-TYPE"] = DateMessage.type;
 
-        //获取响应数据
-        Stream stream = httpRequest.GetRequestStream();
-        StreamWriter writer = new StreamWriter(stream, Encoding.GetEncoding("utf-8"));
-        writer.Flush();
-        writer.Close();
-        HttpWebResponse httpResponse = httpRequest.GetResponse() as HttpWebResponse;
-        httpResponse.Cookies = cookie.GetCookies(httpResponse.ResponseUri);
-        Stream responseStream = httpResponse.GetResponseStream();
-        StreamReader reader = new StreamReader(responseStream, Encoding.GetEncoding("utf-8"));
-        string retString = reader.ReadToEnd();
-        reader.Close();
-        responseStream.Close();
-        return retString;
+            //获取响应数据
+            Stream stream = httpRequest.GetRequestStream();
+            StreamWriter writer = new StreamWriter(stream, Encoding.GetEncoding("utf-8"));
+            writer.Flush();
+            writer.Close();
+            HttpWebResponse httpResponse = httpRequest.GetResponse() as HttpWebResponse;
+            httpResponse.Cookies = cookie.GetCookies(httpResponse.ResponseUri);
+            Stream responseStream = httpResponse.GetResponseStream();
+            StreamReader reader = new StreamReader(responseStream, Encoding.GetEncoding("utf-8"));
+            string retString = reader.ReadToEnd();
+            reader.Close();
+            responseStream.Close();
+            return retString;
+        }
+        catch
+        {
+            return "{\"state\":0,\"message\":\"请求出错!\"}";
+        }
     }
 
     //http获取当天前几名玩家信息头文件验证
@@ -138,7 +145,7 @@ public class DateMessage : MonoBehaviour
         }
         catch
         {
-            return "请求超时!";
+            return "{\"state\":0,\"message\":\"请求超时!\"}";
         }
     }
 
@@ -165,7 +172,7 @@ public class DateMessage : MonoBehaviour
         }
         catch
         {
-            return "请求超时!";
+            return "{\"state\":0,\"message\":\"请求超时!\"}";
         }
     }
 
@@ -192,7 +199,7 @@ public class DateMessage : MonoBehaviour
         }
         catch
         {
-            return "请求出错!";
+            return "{\"state\":0,\"message\":\"请求出错!\"}";
         }
     }
 
@@ -219,7 +226,7 @@ public class DateMessage : MonoBehaviour
         }
         catch
         {
-            return "请求出错!";
+            return "{\"state\":0,\"message\":\"请求出错!\"}";
         }
     }
 
@@ -286,7 +293,7 @@ public class DateMessage : MonoBehaviour
     //添加数据到相应容器
     private void DownAndAddKey(string userid, string fileName, Dictionary<string, string> DayAllHeadPic)
     {
-        if (DayAllHeadPic.ContainsKey(fileName) == false)
+        if (DayAllHeadPic.ContainsKey(userid) == false)
         {
             if (fileName != string.Empty)
             {
@@ -301,7 +308,7 @@ public class DateMessage : MonoBehaviour
                 if (IsWrite)
                 {
                     string path = "file://" + Application.persistentDataPath + "/" + filename;
-                    DayAllHeadPic.Add(filename, path);
+                    DayAllHeadPic.Add(userid, path);
                     IsWrite = false;
                 }
                 else
