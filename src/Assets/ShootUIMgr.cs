@@ -178,7 +178,7 @@ public class ShootUIMgr : MonoBehaviour
             request.Headers["X-ACCESS-TOKEN"] = token;
             request.Headers["X-APP-TYPE"] = type;
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse() as HttpWebResponse;
+            HttpWebResponse response = request.GetResponse() as HttpWebResponse;
             Stream myResponseStream = response.GetResponseStream();
             StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8"));
             string retString = myStreamReader.ReadToEnd();
@@ -208,7 +208,7 @@ public class ShootUIMgr : MonoBehaviour
             request.Headers["X-ACCESS-TOKEN"] = token;
             request.Headers["X-APP-TYPE"] = type;
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse() as HttpWebResponse;
+            HttpWebResponse response = request.GetResponse() as HttpWebResponse;
             Stream myResponseStream = response.GetResponseStream();
             StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8"));
             string retString = myStreamReader.ReadToEnd();
@@ -239,7 +239,7 @@ public class ShootUIMgr : MonoBehaviour
             request.Headers["X-ACCESS-TOKEN"] = token;
             request.Headers["X-APP-TYPE"] = type;
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse() as HttpWebResponse;
+            HttpWebResponse response = request.GetResponse() as HttpWebResponse;
             Stream myResponseStream = response.GetResponseStream();
             StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8"));
             string retString = myStreamReader.ReadToEnd();
@@ -270,7 +270,7 @@ public class ShootUIMgr : MonoBehaviour
             request.Headers["X-ACCESS-TOKEN"] = token;
             request.Headers["X-APP-TYPE"] = type;
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse() as HttpWebResponse;
+            HttpWebResponse response = request.GetResponse() as HttpWebResponse;
             Stream myResponseStream = response.GetResponseStream();
             StreamReader myStreamReader = new StreamReader(myResponseStream, Encoding.GetEncoding("utf-8"));
             string retString = myStreamReader.ReadToEnd();

@@ -81,7 +81,7 @@ public class GameInterface : MonoBehaviour
         Tooth_down = transform.Find("Tooth_down").gameObject;
         toothDownPos = Tooth_down.transform.localPosition;
         Score = transform.Find("Score").gameObject;
-        Lose = transform.parent.Find("Lose").gameObject; ;
+        Lose = transform.parent.Find("Lose").gameObject;
         ScoreSelfPos = Score.transform.localPosition;
         Lose_early = transform.parent.Find("Lose_early").gameObject;
         mask = transform.Find("mask").gameObject;
@@ -133,7 +133,7 @@ public class GameInterface : MonoBehaviour
             gameObject.SetActive(false);
             ResetGame();
         }
-        if ((Num==3))
+        if (Num == 3)
         {
             Debug.Log("goto rank");
             IsStart = false;

@@ -47,8 +47,8 @@ public class PlayerRank : MonoBehaviour
         quit.onClick.AddListener(QuitGame);
         again.onClick.AddListener(AgainGame);
         UIStart = transform.parent.Find("UIStart").gameObject;
-        EventMessageSystem.sendrank += new EventMessageSystem.SendRank(CreateInfo);
-        EventMessageSystem.sendpost += new EventMessageSystem.SendPostScore(ShowCurScore);
+        EventMessageSystem.sendrank += CreateInfo;
+        EventMessageSystem.sendpost += ShowCurScore;
         Invoke("SetTips", 3F);
     }
     void QuitGame()
