@@ -21,7 +21,7 @@ public class ShootStart : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            MouseCurrentEvement();
+            MouseCurrentEvent();
         }
         if (Input.GetMouseButtonUp(0) && IsUp)
         {
@@ -53,7 +53,7 @@ public class ShootStart : MonoBehaviour
         }
     }
 
-    void MouseCurrentEvement()
+    void MouseCurrentEvent()
     {
         if (ShootPlayShoot.IsPlayAni)
         {

@@ -148,11 +148,11 @@ public class ShootUIMgr : MonoBehaviour
             //请求数据
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             response.Cookies = cookie.GetCookies(response.ResponseUri);
-            Stream stream2 = response.GetResponseStream();
-            StreamReader reader = new StreamReader(stream2, Encoding.GetEncoding("utf-8"));
+            Stream responseStream = response.GetResponseStream();
+            StreamReader reader = new StreamReader(responseStream, Encoding.GetEncoding("utf-8"));
             string strOpt = reader.ReadToEnd();
             reader.Close();
-            stream2.Close();
+            responseStream.Close();
             return strOpt;
         }
         catch
@@ -317,7 +317,7 @@ public class ShootUIMgr : MonoBehaviour
     }
 
     //用户头像路径重名的写入
-    string IputWWW(string name, Texture2D texture)
+    string SaveHeadPic(string name, Texture2D texture)
     {
         byte[] bytes = null;
         //保存的文件名称
@@ -367,7 +367,7 @@ public class ShootUIMgr : MonoBehaviour
                     }
                 }
                 Texture2D texture = www.texture;
-                string file = IputWWW(fileName, texture);
+                string file = SaveHeadPic(fileName, texture);
                 if (IsWrite)
                 {
                     string localheadpic = "file://" + Application.persistentDataPath + "/" + file;

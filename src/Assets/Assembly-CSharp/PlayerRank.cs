@@ -86,23 +86,23 @@ public class PlayerRank : MonoBehaviour
                 {
                 } while (www.isDone == false);
                 Texture2D tex = www.texture;
-                GameObject GOjb = Instantiate(PlayerInfo);
-                GOjb.transform.parent = content;
-                GOjb.transform.localScale = new Vector3(1, 1, 1);
-                GOjb.transform.GetChild(0).GetComponent<Text>().text = "No." + (i+1).ToString();
-                GOjb.transform.GetChild(1).GetComponent<Text>().text = name[i];
-                GOjb.transform.GetChild(2).GetComponent<Text>().text = score[i].ToString();
-                GOjb.transform.GetChild(3).GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(1, 1));
+                GameObject player = Instantiate(PlayerInfo);
+                player.transform.parent = content;
+                player.transform.localScale = new Vector3(1, 1, 1);
+                player.transform.GetChild(0).GetComponent<Text>().text = "No." + (i+1).ToString();
+                player.transform.GetChild(1).GetComponent<Text>().text = name[i];
+                player.transform.GetChild(2).GetComponent<Text>().text = score[i].ToString();
+                player.transform.GetChild(3).GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(1, 1));
 
             }
             else
             {
-                GameObject GOjb = Instantiate(PlayerInfo);
-                GOjb.transform.parent = content;
-                GOjb.transform.localScale = new Vector3(1, 1, 1);
-                GOjb.transform.GetChild(0).GetComponent<Text>().text = "No." + (i + 1).ToString();
-                GOjb.transform.GetChild(1).GetComponent<Text>().text = name[i];
-                GOjb.transform.GetChild(2).GetComponent<Text>().text = score[i].ToString();
+                GameObject player = Instantiate(PlayerInfo);
+                player.transform.parent = content;
+                player.transform.localScale = new Vector3(1, 1, 1);
+                player.transform.GetChild(0).GetComponent<Text>().text = "No." + (i + 1).ToString();
+                player.transform.GetChild(1).GetComponent<Text>().text = name[i];
+                player.transform.GetChild(2).GetComponent<Text>().text = score[i].ToString();
             }
             i++;
         }

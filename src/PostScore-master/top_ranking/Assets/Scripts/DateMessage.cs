@@ -263,20 +263,20 @@ public class DateMessage : MonoBehaviour
     }
 
     //本地化头文件pic
-    private string IputWWW(string name, Texture2D texture)
+    private string SaveHeadPic(string name, Texture2D texture)
     {
         byte[] bytes = null;
         string filename = name.Substring(name.LastIndexOf("/") + 1);
-        string fromat = filename.Substring(filename.LastIndexOf(".") + 1);
+        string format = filename.Substring(filename.LastIndexOf(".") + 1);
         string path = Application.persistentDataPath + "/" + filename;
         Debug.Log(path);
         FileStream fs = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
-        if (fromat == "png")
+        if (format == "png")
         {
             bytes = texture.EncodeToPNG();
             IsWrite = true;
         }
-        if (fromat == "jpg")
+        if (format == "jpg")
         {
             bytes = texture.EncodeToJPG();
             IsWrite = true;
@@ -303,8 +303,8 @@ public class DateMessage : MonoBehaviour
                 {
 
                 } while (!www.isDone);
-                Texture2D texture2 = www.texture;
-                string filename = IputWWW(fileName, texture2);
+                Texture2D texture = www.texture;
+                string filename = SaveHeadPic(fileName, texture);
                 if (IsWrite)
                 {
                     string path = "file://" + Application.persistentDataPath + "/" + filename;
